@@ -1366,6 +1366,18 @@ public sealed partial class MainWindow : System.Windows.Window {
         public override string ToString() {
             return ga();
         }
+
+        public string ga() {
+            return this.fy;
+        }
+
+        public void ga(string text) {
+            this.fy = text;
+        }
+
+        public void ga(int index) {
+            this.fz = index;
+        }
     }
 }
 }
