@@ -209,7 +209,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         this.sharingManager = new NETCONLib.NetSharingManagerClass();
         foreach (NETCONLib.INetConnection connection in this.sharingManager.EnumEveryConnection) {
             var props = this.sharingManager.get_NetConnectionProps(connection);
-            if (props.DeviceName.Contains("Microsoft Hosted Network") || props.DeviceName.Contains("")) {
+            if (props.DeviceName.Contains("Microsoft Hosted Network")) {
                 this.hostedConnection = connection;
                 this.hostedProps = this.sharingManager.get_NetConnectionProps(this.hostedConnection);
             }
@@ -224,7 +224,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         this.sharingManager = new NETCONLib.NetSharingManagerClass();
         foreach (NETCONLib.INetConnection connection in this.sharingManager.EnumEveryConnection) {
             var props = this.sharingManager.get_NetConnectionProps(connection);
-            if (props.DeviceName.Contains("Microsoft Hosted Network") || props.DeviceName.Contains("")) {
+            if (props.DeviceName.Contains("Microsoft Hosted Network")) {
                 this.hostedConnection = connection;
                 this.hostedProps = this.sharingManager.get_NetConnectionProps(this.hostedConnection);
                 this.Cursor = System.Windows.Input.Cursors.Wait;
@@ -265,7 +265,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         foreach (NETCONLib.INetConnection connection in this.sharingManager.EnumEveryConnection) {
             var props = this.sharingManager.get_NetConnectionProps(connection);
             this.LogTrace();
-            if (props.DeviceName.Contains("Microsoft Hosted Network") || props.DeviceName.Contains("")) {
+            if (props.DeviceName.Contains("Microsoft Hosted Network")) {
                 this.LogTrace();
                 this.hostedConnection = connection;
                 this.hostedProps = this.sharingManager.get_NetConnectionProps(this.hostedConnection);
@@ -593,12 +593,11 @@ public sealed partial class MainWindow : System.Windows.Window {
     }
 
     /// <summary>
-    /// Runs netsh.exe without a window and returns everything it writes to standard output. The
-    /// argument string is "netsh" followed by the command text. The call blocks the UI thread until
-    /// the process closes its output.
+    /// Runs the command text through cmd.exe without a window and returns everything it writes to
+    /// standard output. The call blocks the UI thread until the process closes its output.
     /// </summary>
     private string RunCommand(string command) {
-        var startInfo = new System.Diagnostics.ProcessStartInfo("netsh.exe", "netsh" + command) {
+        var startInfo = new System.Diagnostics.ProcessStartInfo("cmd.exe", "/c " + command) {
             RedirectStandardOutput = true,
             UseShellExecute = false,
             CreateNoWindow = true
@@ -710,8 +709,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         }
 
         this.sharingManager = new NETCONLib.NetSharingManagerClass();
-        // If any connection is already shared as public, that sharing is turned off and the method
-        // returns without enabling anything. The hotspot click then only clears the old share.
+        // If any connection is already shared as public, that sharing is turned off first.
         foreach (NETCONLib.INetConnection connection in this.sharingManager.EnumEveryConnection) {
             this.sharingManager.get_NetConnectionProps(connection);
             this.LogTrace();
@@ -720,7 +718,6 @@ public sealed partial class MainWindow : System.Windows.Window {
                 this.LogTrace();
                 sharing.DisableSharing();
                 this.RunCommand("netsh wlan refresh hostednetwork");
-                return;
             }
         }
 
@@ -1061,11 +1058,11 @@ public sealed partial class MainWindow : System.Windows.Window {
     private void OnDetailsMouseEnter(object sender, System.Windows.Input.MouseEventArgs e) { }
 
     private void OnRepositoryClick(object sender, System.Windows.RoutedEventArgs e) {
-        System.Diagnostics.Process.Start("winhttp://github.com/sample-owner/winhotspot");
+        System.Diagnostics.Process.Start("http://github.com/sample-owner/winhotspot");
     }
 
     private void OnDonationClick(object sender, System.Windows.RoutedEventArgs e) {
-        System.Diagnostics.Process.Start("winhttps://blog.example/242");
+        System.Diagnostics.Process.Start("https://blog.example/242");
     }
 
     private void OnHelpMouseEnter(object sender, System.Windows.Input.MouseEventArgs e) {
@@ -1174,9 +1171,8 @@ public sealed partial class MainWindow : System.Windows.Window {
             // because 10240 is over 1024... more precisely FormatByteCount returns "10Kb", giving
             // "10Kb/".
             if (this.lastSentBytes != 0) {
-                // The divisor is trafficIntervalSeconds, while the timer period comes from
-                // trafficTimerMs. The rate is only per second when the two agree; the defaults are
-                // 2 s and 2000 ms.
+                // The divisor is trafficIntervalSeconds, which OnApplyIntervalClick keeps equal to
+                // the timer period trafficTimerMs.
                 this.DownloadRateLabel.Content = this.FormatByteCount(((sent - this.lastSentBytes) / this.trafficIntervalSeconds).ToString()) + "/";
             }
 
@@ -1231,7 +1227,7 @@ public sealed partial class MainWindow : System.Windows.Window {
             // sampler one more time per tick.
             this.trafficTimer.Tick -= this.OnTrafficTimerTick;
             this.trafficTimer.Tick += this.OnTrafficTimerTick;
-            // The period is taken from trafficTimerMs, which OnApplyIntervalClick does not change.
+            // The period is taken from trafficTimerMs, which OnApplyIntervalClick sets.
             this.trafficTimer.Interval = new System.TimeSpan(0, 0, 0, 0, this.trafficTimerMs);
             this.trafficTimer.Start();
             this.TrafficRect.Opacity = 0.2;
@@ -1255,6 +1251,8 @@ public sealed partial class MainWindow : System.Windows.Window {
         if (seconds >= 1 && seconds <= 60) {
             this.IntervalPanel.Visibility = System.Windows.Visibility.Hidden;
             this.trafficIntervalSeconds = seconds;
+            this.trafficTimerMs = seconds * 1000;
+            this.trafficTimer.Interval = new System.TimeSpan(0, 0, 0, 0, this.trafficTimerMs);
         } else {
             this.IntervalTextBox.Text = this.trafficIntervalSeconds.ToString();
         }
@@ -1266,7 +1264,7 @@ public sealed partial class MainWindow : System.Windows.Window {
     }
 
     /// <summary>
-    /// Rebuilds the client list from the fixed layout of "netsh wlan show hostednetwork". Line 9 is
+    /// Rebuilds the client list from the fixed layout of "netsh wlan show hostednetwork". Line 15 is
     /// expected to hold the client count after a colon, and the following lines hold one client
     /// each, beginning with its MAC address.
     /// </summary>
@@ -1279,16 +1277,16 @@ public sealed partial class MainWindow : System.Windows.Window {
             this.clients.RemoveAt(0);
         }
 
-        // Output of 11 lines or fewer is treated as having no client section. The tab header then
-        // keeps whatever text it had before.
-        if (System.Linq.Enumerable.Count(lines) > 11) {
-            var clientCountLine = lines[9];
+        // Output of 15 lines or fewer (a network that is not started) is treated as having no client
+        // section. The tab header then keeps whatever text it had before.
+        if (System.Linq.Enumerable.Count(lines) > 15) {
+            var clientCountLine = lines[15];
             if (int.TryParse(clientCountLine.Split(':')[1], out var clientCount)) {
                 var found = 0;
-                // The loop reads lines 10 onwards, one per reported client. The count comes from
+                // The loop reads lines 16 onwards, one per reported client. The count comes from
                 // the output itself, so the loop assumes the listing has at least that many lines.
                 for (var i = 0; i < clientCount; i++) {
-                    var clientLine = lines[10 + i].Trim();
+                    var clientLine = lines[16 + i].Trim();
                     var words = clientLine.Split(' ');
                     var mac = words[0];
                     // The ARP table writes MAC addresses with dashes, so the colons are swapped
@@ -1316,7 +1314,7 @@ public sealed partial class MainWindow : System.Windows.Window {
     }
 
     private void OnOpenLinkClick(object sender, System.Windows.RoutedEventArgs e) {
-        System.Diagnostics.Process.Start("arp -a");
+        System.Diagnostics.Process.Start("arp", "-a");
     }
 
     private void OnSettingsChecked(object sender, System.Windows.RoutedEventArgs e) {
