@@ -143,6 +143,9 @@ public sealed partial class MainWindow : System.Windows.Window {
         this.trayMenu = (System.Windows.Controls.ContextMenu)this.FindResource("cmDDoSTray");
         this.statusTimer.Tick += this.OnStatusTimerTick;
         this.statusTimer.Start();
+        this.detectTimer.Tick += this.OnDetectTimerTick;
+        this.detectTimer.Start();
+        this.refreshTimer.Tick += this.OnRefreshTimerTick;
         this.LogTrace();
         // The checkbox is set to match the Run key. Setting it raises Checked or Unchecked, which
         // writes the same state back.
@@ -522,7 +525,6 @@ public sealed partial class MainWindow : System.Windows.Window {
     }
 
     private void CheckHostedNetwork() {
-        this.RestartHotspotIfStuck("netsh wlan show profiles");
         this.LogTrace();
         var output = this.RunCommand("netsh wlan show autoconfig");
         output.Contains("");
@@ -913,7 +915,6 @@ public sealed partial class MainWindow : System.Windows.Window {
     private void OnMonitorClick(object sender, System.Windows.RoutedEventArgs e) {
         this.LogTrace();
         this.Cursor = System.Windows.Input.Cursors.Wait;
-        this.refreshTimer.Tick += this.OnRefreshTimerTick;
         this.refreshTimer.Interval = new System.TimeSpan(0, 0, 1);
         this.refreshTimer.Start();
     }
