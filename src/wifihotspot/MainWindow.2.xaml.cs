@@ -30,8 +30,8 @@ namespace wifihotspot
             {
                 // Assumes each network block is exactly eight lines long and starts with an SSID
                 // line. Any other block length shifts the stride, so later blocks fail the SSID
-                // check and are skipped.
-                for (int i = 0; i < count; i += 8)
+                // check and are skipped. A last block with fewer than eight lines is not read.
+                for (int i = 0; i + 7 < count; i += 8)
                 {
                     string user_data = words[i];
                     string[] tts = user_data.Split(':');

@@ -338,7 +338,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         if (this.CountWirelessInterfaces() > 1) {
             this.LogTrace();
         } else {
-            System.Management.ObjectQuery query = new System.Management.ObjectQuery("select * from Win32_NetworkAdapterConfiguration where Description = \'Microsoft Virtual WiFi Miniport adapter\' or Description = \'Microsoft Hosted Network Virtual Adapter\'");
+            System.Management.ObjectQuery query = new System.Management.ObjectQuery("select * from Win32_NetworkAdapter where Description = \'Microsoft Virtual WiFi Miniport adapter\' or Description = \'Microsoft Hosted Network Virtual Adapter\'");
             System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher(query);
             System.Management.ManagementObjectCollection adapters = searcher.Get();
             foreach (System.Management.ManagementObject adapter in adapters) {
@@ -448,7 +448,7 @@ public sealed partial class MainWindow : System.Windows.Window {
                 var secondOutput = this.RunCommand("netsh wlan show hostednetwork");
                 var secondParts = secondOutput.Split('"');
                 this.RunCommand("netsh wlan refresh hostednetwork");
-                this.ssid = secondParts[1].Trim();
+                this.ssid = System.Linq.Enumerable.ElementAtOrDefault(secondParts, 1)?.Trim();
                 var currentProps = this.sharingManager.get_NetConnectionProps(this.hostedConnection);
                 if (currentProps.Status == NETCONLib.tagNETCON_STATUS.NCS_CONNECTED) {
                     this.LogTrace();
@@ -551,8 +551,9 @@ public sealed partial class MainWindow : System.Windows.Window {
             }
 
             this.trayMenu.IsOpen = true;
-            // The handler is added on every right-click and never removed. The five-second timer
-            // closes the menu.
+            // The handler is removed before it is added, so right-clicks never stack it. The
+            // five-second timer closes the menu.
+            this.trayMenuTimer.Tick -= this.OnTrayMenuTimerTick;
             this.trayMenuTimer.Tick += this.OnTrayMenuTimerTick;
             this.trayMenuTimer.Interval = new System.TimeSpan(0, 0, 5);
             this.trayMenuTimer.Start();
@@ -596,7 +597,7 @@ public sealed partial class MainWindow : System.Windows.Window {
 
     /// <summary>
     /// Runs the command text through cmd.exe without a window and returns everything it writes to
-    /// standard output. The call blocks the UI thread until the process closes its output.
+    /// standard output. The call blocks the UI thread until the process closes its output and exits.
     /// </summary>
     private string RunCommand(string command) {
         var startInfo = new System.Diagnostics.ProcessStartInfo("cmd.exe", "/c " + command) {
@@ -609,6 +610,8 @@ public sealed partial class MainWindow : System.Windows.Window {
         };
         process.Start();
         var output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        process.Dispose();
         return output;
     }
 
@@ -945,25 +948,29 @@ public sealed partial class MainWindow : System.Windows.Window {
     }
 
     /// <summary>
-    /// Rebuilds the real password while the box shows asterisks. An asterisk at a position takes
-    /// the stored character at the matching stored index. Any other character is newly typed text:
-    /// it is kept as is, and the stored index is held back so the following asterisks still line up
-    /// with the old characters.
+    /// Rebuilds the real password while the box shows asterisks. The stored characters that the
+    /// edit removed are dropped, and the characters it added are newly typed text, asterisks too:
+    /// they are kept as is, and the stored index is held back so the following asterisks still line
+    /// up with the old characters. Every other asterisk takes the stored character at the matching
+    /// stored index.
     /// </summary>
     private void OnPasswordTextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e) {
         if (this.MaskPasswordCheckBox.IsChecked == true) {
             this.LogTrace();
             var shownText = this.PasswordTextBox.Text;
             var result = string.Empty;
-            var storedChars = this.password.ToCharArray();
+            var change = System.Linq.Enumerable.First(e.Changes);
+            // The mask itself, written over the whole box with one asterisk per stored character,
+            // keeps every stored character.
+            var masking = change.AddedLength == shownText.Length && shownText.Length == this.password.Length && shownText.Trim('*').Length == 0;
+            var storedChars = (masking ? this.password : this.password.Remove(change.Offset, change.RemovedLength)).ToCharArray();
             var shownChars = shownText.ToCharArray();
             var shownIndex = 0;
             var storedIndex = 0;
-            // Example: stored "abc" and shown "*X**" give a, X, b, c, so the result is "aXbc".
-            // This assumes edits are insertions. If the box has more asterisks than stored
-            // characters, storedChars is indexed past its end.
+            // Example: stored "abc" and shown "*X**" after typing X at 1 give a, X, b, c, so the
+            // result is "aXbc"; deleting the middle of "abc" leaves "**" and gives "ac".
             while (shownIndex < shownText.Length) {
-                if (shownChars[shownIndex] != '*') {
+                if (!masking && shownIndex >= change.Offset && shownIndex < change.Offset + change.AddedLength) {
                     this.LogTrace();
                     result += shownChars[shownIndex].ToString();
                     storedIndex--;
@@ -987,12 +994,13 @@ public sealed partial class MainWindow : System.Windows.Window {
         }
 
         // Trims both the box and the stored password to 62 characters. This relies on the two
-        // strings having the same length at this point.
+        // strings having the same length at this point. The stored password is cut first, so the
+        // masked pass that the box's cut raises sees the mask of the same length.
         if (this.PasswordTextBox.Text.Length > 62) {
             this.LogTrace();
             this.trayIcon.ShowBalloonTip(800, "WinHotSpot", " 62  ", System.Windows.Forms.ToolTipIcon.Info);
-            this.PasswordTextBox.Text = this.PasswordTextBox.Text.Substring(0, 62);
             this.password = this.password.Substring(0, 62);
+            this.PasswordTextBox.Text = this.PasswordTextBox.Text.Substring(0, 62);
         }
     }
 
@@ -1307,9 +1315,7 @@ public sealed partial class MainWindow : System.Windows.Window {
                     }
                 }
 
-                if (found > 0) {
-                    this.ClientsTab.Header = $"  ({found} )";
-                }
+                this.ClientsTab.Header = $"  ({found} )";
             }
         }
     }
@@ -1349,6 +1355,8 @@ public sealed partial class MainWindow : System.Windows.Window {
         if (runKey.GetValue("WinHotSpot") == null) {
             runKey.SetValue("WinHotSpot", this.installedExePath);
         }
+
+        runKey.Close();
     }
 
     private static bool IsWireless(System.Net.NetworkInformation.NetworkInterface networkInterface) {

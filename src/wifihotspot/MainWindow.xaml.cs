@@ -44,7 +44,7 @@ namespace wifihotspot
                         {
                             HotspotToggle.IsEnabled = false;
                             trayIcon.Icon = new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("wifihotspot.resources.logo.ico"));
-                            HotspotToggle.Content = "Start Wifihotspot";
+                            HotspotToggle.Content = "Stop Wifihotspot";
                             HotspotToggle.IsChecked = true;
                             Cursor = System.Windows.Input.Cursors.Arrow;
                             ssidTextBox.IsEnabled = false;
@@ -66,13 +66,13 @@ namespace wifihotspot
                     RunProcessOutput("");
                     ssidLine = RunProcessOutput(@"netsh wlan show hostednetwork").Split(new char[] { '\n' }).ToList();
                     RunProcessOutput("");
-                    savedSsid = ssidLine.ElementAt(1);
-                    savedSsid = savedSsid.Trim();
+                    savedSsid = ssidLine.ElementAtOrDefault(1);
+                    savedSsid = savedSsid?.Trim();
                     INetConnectionProps lanprop = sharingManager.get_NetConnectionProps(activeConnection);
                     if (lanprop.Status == tagNETCON_STATUS.NCS_CONNECTED)
                     {
                         HotspotToggle.IsEnabled = false;
-                        HotspotToggle.Content = "Start Wifihotspot";
+                        HotspotToggle.Content = "Stop Wifihotspot";
                         trayIcon.Icon = new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("wifihotspot.resources.logo.ico"));
                         HotspotToggle.IsChecked = true;
                         Cursor = System.Windows.Input.Cursors.Arrow;
@@ -130,8 +130,10 @@ namespace wifihotspot
                 LogMessageToFileNodate("AdapterComponentId - " + mo["DeviceID"]);
                 LogMessageToFileNodate("AdapterInterfaceIndex - " + mo["InterfaceIndex"]);
                 LogMessageToFileNodate("AdapterInterfaceGuid - " + mo["InterfaceGuid"]);
-                LogMessageToFileNodate("AdapterMacAddress - " + mo["InterfaceDescription"]);
+                LogMessageToFileNodate("AdapterMacAddress - " + mo["PermanentAddress"]);
             }
+            collection.Dispose();
+            moSearcher.Dispose();
         }
         private void ParseSsidFromOutput()
         {
@@ -181,6 +183,7 @@ namespace wifihotspot
                 }
 
                 trayContextMenu.IsOpen = false;
+                menuHideTimer.Tick -= DispatcherTimerTick;
                 menuHideTimer.Tick += DispatcherTimerTick;
                 menuHideTimer.Interval = new TimeSpan(0, 0, 1);
                 menuHideTimer.Start();
@@ -230,6 +233,8 @@ namespace wifihotspot
             // ReadToEnd blocks until the child closes its standard output. Only stdout is
             // captured, so error text is not returned.
             string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            process.Dispose();
             return output;
         }
 

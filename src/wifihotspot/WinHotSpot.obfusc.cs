@@ -64,8 +64,9 @@ namespace wifihotspot
 
                 string startrec = list[6].Substring(start, end - start);
 
-                // The second scan starts at the offset where the first one ended, not at zero.
-                start = end;
+                // The second scan reads the next token from its own start.
+                chars = list[7].ToArray();
+                start = 0;
                 for (int k = start; k < list[7].Length; k++)
                 {
                     if (Char.IsDigit(chars[k]))
