@@ -1,6 +1,6 @@
 // Stand-in for part of NETCONLib, the Windows connection-sharing COM library (hnetcfg.dll), which no
 // package registry serves and which needs COM. Only the interfaces and enum members that
-// MainWindow.4.xaml.cs uses; NetSharingManagerClass.cs implements them.
+// MainWindow.xaml.cs uses; NetSharingManagerClass.cs implements them.
 namespace NETCONLib {
 public interface INetConnection {
 }
