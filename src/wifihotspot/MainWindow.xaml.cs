@@ -3,7 +3,7 @@ public sealed partial class MainWindow : System.Windows.Window {
     private string installedExePath;
     private readonly System.Windows.Controls.ContextMenu trayMenu;
     private readonly System.Windows.Forms.NotifyIcon trayIcon;
-    private MainWindow.ConnectionItem currentItem;
+    private ConnectionItem currentItem;
     private NETCONLib.NetSharingManagerClass sharingManager;
     private NETCONLib.INetConnectionProps hostedProps;
     private string ssid;
@@ -140,7 +140,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         this.LogAdapterDetails();
         this.LogTrace();
         this.Loaded += this.OnWindowLoaded;
-        this.trayMenu = (System.Windows.Controls.ContextMenu)this.FindResource("cmDDoSTray");
+        this.trayMenu = (System.Windows.Controls.ContextMenu)this.FindResource("TrayMenu");
         this.statusTimer.Tick += this.OnStatusTimerTick;
         this.statusTimer.Start();
         this.detectTimer.Tick += this.OnDetectTimerTick;
@@ -258,11 +258,11 @@ public sealed partial class MainWindow : System.Windows.Window {
         this.ConnectionComboBox.Items.Clear();
         this.RunCommand("netsh wlan refresh hostednetwork");
         var index = 0;
-        // ConnectionItem.ToString returns ga(), and ConfigureSharing parses the combo box's
+        // ConnectionItem.ToString returns its text, and ConfigureSharing parses the combo box's
         // SelectedValue text, so the "Name::Guid" format matters.
         this.currentItem = new ConnectionItem();
-        this.currentItem.ga(" PublicPrivate ");
-        this.currentItem.ga(index);
+        this.currentItem.SetText(" PublicPrivate ");
+        this.currentItem.SetIndex(index);
         this.ConnectionComboBox.Items.Add(this.currentItem);
         index += 1;
         foreach (NETCONLib.INetConnection connection in this.sharingManager.EnumEveryConnection) {
@@ -276,8 +276,8 @@ public sealed partial class MainWindow : System.Windows.Window {
                 if (props.Status != NETCONLib.tagNETCON_STATUS.NCS_MEDIA_DISCONNECTED && props.Status != NETCONLib.tagNETCON_STATUS.NCS_DISCONNECTED) {
                     this.LogTrace();
                     this.currentItem = new ConnectionItem();
-                    this.currentItem.ga(props.Name + "::" + props.Guid);
-                    this.currentItem.ga(index);
+                    this.currentItem.SetText(props.Name + "::" + props.Guid);
+                    this.currentItem.SetIndex(index);
                     this.ConnectionComboBox.Items.Add(this.currentItem);
                     index += 1;
                 }
@@ -1363,27 +1363,24 @@ public sealed partial class MainWindow : System.Windows.Window {
         return networkInterface.NetworkInterfaceType == System.Net.NetworkInformation.NetworkInterfaceType.Wireless80211;
     }
 
-    public sealed partial class ConnectionItem {
-        private string fy;
-        private object fz;
-
-        public ConnectionItem() {
-        }
+    public sealed class ConnectionItem {
+        private string text;
+        private int index;
 
         public override string ToString() {
-            return ga();
+            return this.GetText();
         }
 
-        public string ga() {
-            return this.fy;
+        public string GetText() {
+            return this.text;
         }
 
-        public void ga(string text) {
-            this.fy = text;
+        public void SetText(string text) {
+            this.text = text;
         }
 
-        public void ga(int index) {
-            this.fz = index;
+        public void SetIndex(int index) {
+            this.index = index;
         }
     }
 }
