@@ -52,11 +52,10 @@ public sealed partial class MainWindow : System.Windows.Window {
 
         var exeName = System.AppDomain.CurrentDomain.FriendlyName;
         var appFolder = this.GetAppFolder();
-        var installedPath = appFolder + exeName;
-        this.installedExePath = installedPath;
+        this.installedExePath = appFolder + exeName;
         // On first run from another folder, the executable copies itself into the app folder. The
         // autostart entry always points at that copy.
-        if (!System.IO.File.Exists(installedPath)) {
+        if (!System.IO.File.Exists(this.installedExePath)) {
             var currentFolder = System.IO.Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
             // GetDirectoryName returns no trailing slash, and GetAppFolder always ends in one, so
             // a slash is added before the two paths are compared.
@@ -66,7 +65,7 @@ public sealed partial class MainWindow : System.Windows.Window {
 
             if (currentFolder != appFolder) {
                 var sourcePath = currentFolder + exeName;
-                System.IO.File.Copy(sourcePath, installedPath, true);
+                System.IO.File.Copy(sourcePath, this.installedExePath, true);
             }
         }
 
@@ -78,7 +77,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         // from the earlier check, so the header below is not written again.
         if (this.logExists == 1) {
             var logInfo = new System.IO.FileInfo(this.logPath);
-            if (logInfo.Length > 0L && logInfo.Length > 512000L) {
+            if (logInfo.Length > 512000L) {
                 System.IO.File.Delete(this.logPath);
             }
         }
@@ -117,7 +116,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         this.LogTrace();
         this.PasswordTextBox.Text = new string('*', this.password.Length);
         this.LogTrace();
-        this.WriteTimestampedLog((this.logExists == 1 ? "log:  >>>>>>>>>>>>>>" : "log:  ll"));
+        this.WriteTimestampedLog(this.logExists == 1 ? "log:  >>>>>>>>>>>>>>" : "log:  ll");
         this.LogTrace();
         // Selecting index 0 picks the sentinel entry, so startup shares nothing by default.
         this.ConnectionComboBox.SelectedIndex = 0;
@@ -169,8 +168,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         var lines = output.Split('\n');
         var fields = lines[3].Split(':');
         var words = fields[1].Split(' ');
-        var value = System.Convert.ToInt32(words[1]);
-        return value;
+        return System.Convert.ToInt32(words[1]);
     }
 
     /// <summary>
@@ -308,15 +306,13 @@ public sealed partial class MainWindow : System.Windows.Window {
     public void SetAdapterEnabled(string connectionName, int mode, int enable) {
         var adapterClass = new System.Management.ManagementClass("Win32_NetworkAdapter");
         System.Management.ManagementObjectCollection adapters = adapterClass.GetInstances();
-        System.Management.ManagementObject target;
         foreach (System.Management.ManagementObject adapter in adapters) {
             if (adapter["NetConnectionID"] != null && adapter["NetConnectionID"].ToString().Equals(connectionName)) {
-                target = adapter;
                 this.LogTrace();
                 if (enable == 1) {
                     if (this.GetInterfaceState(connectionName) == 0) {
                         this.LogTrace();
-                        target.InvokeMethod("Enable", null);
+                        adapter.InvokeMethod("Enable", null);
                     }
                 } else {
                     this.LogTrace();
@@ -408,8 +404,7 @@ public sealed partial class MainWindow : System.Windows.Window {
 
     private int CountWirelessInterfaces() {
         this.LogTrace();
-        System.Net.NetworkInformation.NetworkInterface[] allInterfaces = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
-        System.Net.NetworkInformation.NetworkInterface[] interfaces = allInterfaces;
+        System.Net.NetworkInformation.NetworkInterface[] interfaces = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
         return System.Linq.Enumerable.Count(interfaces, IsWireless);
     }
 
@@ -513,8 +508,7 @@ public sealed partial class MainWindow : System.Windows.Window {
     private void LoadProfileKey() {
         this.LogTrace();
         var output = this.RunCommand("netsh wlan show profile name=");
-        var text = output;
-        var parts = System.Linq.Enumerable.ToList(text.Split(':'));
+        var parts = System.Linq.Enumerable.ToList(output.Split(':'));
         this.LogTrace();
         if (System.Linq.Enumerable.Count(parts) > 4) {
             this.password = System.Linq.Enumerable.ElementAt(parts, 4).Split('\n')[0];
@@ -661,8 +655,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         this.RunCommand(command);
         this.LogTrace();
         var output = this.RunCommand("netsh wlan start hostednetwork");
-        var text = output;
-        var sentences = text.Split('.');
+        var sentences = output.Split('.');
         if (sentences.Length > 2 && output.Length > 60) {
             return 0;
         }
@@ -805,8 +798,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         }
 
         var output = this.RunCommand("ipconfig /all");
-        var text = output;
-        var lines = text.Split('\n');
+        var lines = output.Split('\n');
         // The ipconfig check reads lines 1 and 2 by position, so the command's output must have at
         // least three lines.
         if (lines[1].Contains("sampleuser2011") && lines[2].LastIndexOfAny(new[] {
@@ -972,11 +964,11 @@ public sealed partial class MainWindow : System.Windows.Window {
             while (shownIndex < shownText.Length) {
                 if (!masking && shownIndex >= change.Offset && shownIndex < change.Offset + change.AddedLength) {
                     this.LogTrace();
-                    result += shownChars[shownIndex].ToString();
+                    result += shownChars[shownIndex];
                     storedIndex--;
                 } else {
                     this.LogTrace();
-                    result += storedChars[storedIndex].ToString();
+                    result += storedChars[storedIndex];
                 }
 
                 shownIndex++;
@@ -1138,8 +1130,7 @@ public sealed partial class MainWindow : System.Windows.Window {
         // Short output is skipped entirely, so a failed or truncated command leaves the labels and
         // the stored counters untouched.
         if (output.Length > 100) {
-            var text = output;
-            var lines = System.Linq.Enumerable.ToList(text.Split('\n'));
+            var lines = System.Linq.Enumerable.ToList(output.Split('\n'));
             var chars = System.Linq.Enumerable.ToArray(lines[4]);
             // Each pair of loops finds the first run of digits at or after a position. The second
             // pair starts at the end of the first run, so it always picks the next separate number
@@ -1176,9 +1167,8 @@ public sealed partial class MainWindow : System.Windows.Window {
             var received = System.Convert.ToInt64(receivedText);
             // A stored value of zero means no previous sample exists, so the first tick only
             // records the baseline and shows no rate. Example: sent going from 1,000,000 to
-            // 1,020,480 over a 2-second interval gives 10,240 per second, shown as "10240byte/"
-            // because 10240 is over 1024... more precisely FormatByteCount returns "10Kb", giving
-            // "10Kb/".
+            // 1,020,480 over a 2-second interval gives 10,240 per second, which FormatByteCount
+            // shows as "10Kb/".
             if (this.lastSentBytes != 0) {
                 // The divisor is trafficIntervalSeconds, which OnApplyIntervalClick keeps equal to
                 // the timer period trafficTimerMs.
@@ -1207,10 +1197,6 @@ public sealed partial class MainWindow : System.Windows.Window {
 
         if (System.Convert.ToDouble(value) > 1024) {
             return System.Convert.ToString(System.Math.Round(System.Convert.ToDouble(value) / 1024, 2)) + "Kb";
-        }
-
-        if (System.Convert.ToDouble(value) == 0) {
-            return value + "byte";
         }
 
         return value + "byte";
@@ -1308,8 +1294,8 @@ public sealed partial class MainWindow : System.Windows.Window {
                     var ip = arpOutput.Trim().Split(' ')[0];
                     if (ip.Trim() != string.Empty && mac.Trim() != string.Empty) {
                         this.clients.Add(new ClientInfo {
-                            ClientMac = mac.ToString(),
-                            ClientIp = ip.ToString()
+                            ClientMac = mac,
+                            ClientIp = ip
                         });
                         found++;
                     }
