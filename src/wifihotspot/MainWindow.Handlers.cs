@@ -21,10 +21,10 @@ namespace wifihotspot
         {
             // Runs the netsh command text held in settings. Lines end in CRLF, so after splitting
             // on '\n' every field keeps a trailing '\r', which is split off below.
-            string descriptions = RunProcessOutput(Properties.Settings.Default.netsh_wlan_show_network_mode_bssid);
-            string[] words = descriptions.Split('\n');
+            string output = RunProcessOutput(Properties.Settings.Default.netsh_wlan_show_network_mode_bssid);
+            string[] lines = output.Split('\n');
             int cnt = 0;
-            int count = words.Count();
+            int count = lines.Count();
             // Fewer than seven lines means no network block is read and the list stays as it is.
             if (7 <= count)
             {
@@ -33,52 +33,52 @@ namespace wifihotspot
                 // check and are skipped. A last block with fewer than eight lines is not read.
                 for (int i = 0; i + 7 < count; i += 8)
                 {
-                    string user_data = words[i];
-                    string[] tts = user_data.Split(':');
+                    string firstLine = lines[i];
+                    string[] firstLineFields = firstLine.Split(':');
                     // Only the text before the first ':' is compared, and the comparison is
                     // case-sensitive.
-                    if (String.Compare(tts[0], "SSID") == 0)
+                    if (String.Compare(firstLineFields[0], "SSID") == 0)
                     {
                         cnt++;
                         // Offsets from the SSID line: +1 authentication, +4 signal, +5 radio type,
                         // +6 BSSID, +7 channel.
-                        string bb = words[i + 0];
-                        string nb = bb.Split(':')[1];
-                        string nn = nb.Split('\r')[0].Trim();
-                        string bb1 = words[i + 1];
-                        string ub = bb1.Split(':')[1];
-                        string uu1 = ub.Split('\r')[0].Trim();
-                        string bb4 = words[i + 6];
+                        string ssidLine = lines[i + 0];
+                        string ssidField = ssidLine.Split(':')[1];
+                        string ssid = ssidField.Split('\r')[0].Trim();
+                        string authLine = lines[i + 1];
+                        string authField = authLine.Split(':')[1];
+                        string auth = authField.Split('\r')[0].Trim();
+                        string bssidLine = lines[i + 6];
                         // The BSSID itself contains colons, so this line is split on spaces
                         // instead. Tokens 12 to 17 are joined with single spaces, which only works
                         // while netsh keeps the same column padding.
-                        string[] dd = bb4.Split(new[] { ' ' });
-                        string[] stringArrayc = new string[11];
-                        stringArrayc[0] = dd[12].Trim();
-                        stringArrayc[1] = " ";
-                        stringArrayc[2] = dd[13].Trim();
-                        stringArrayc[3] = " ";
-                        stringArrayc[4] = dd[14].Trim();
-                        stringArrayc[5] = " ";
-                        stringArrayc[6] = dd[15].Trim();
-                        stringArrayc[7] = " ";
-                        stringArrayc[8] = dd[16].Trim();
-                        stringArrayc[9] = " ";
-                        stringArrayc[10] = dd[17].Trim();
-                        string ee = string.Concat(stringArrayc);
-                        string bb2 = words[i + 4];
+                        string[] bssidWords = bssidLine.Split(new[] { ' ' });
+                        string[] bssidParts = new string[11];
+                        bssidParts[0] = bssidWords[12].Trim();
+                        bssidParts[1] = " ";
+                        bssidParts[2] = bssidWords[13].Trim();
+                        bssidParts[3] = " ";
+                        bssidParts[4] = bssidWords[14].Trim();
+                        bssidParts[5] = " ";
+                        bssidParts[6] = bssidWords[15].Trim();
+                        bssidParts[7] = " ";
+                        bssidParts[8] = bssidWords[16].Trim();
+                        bssidParts[9] = " ";
+                        bssidParts[10] = bssidWords[17].Trim();
+                        string bssid = string.Concat(bssidParts);
+                        string signalLine = lines[i + 4];
                         // The signal is the fifth space-separated token, so it also depends on the
                         // padding.
-                        string sb = bb2.Split(new[] { ' ' })[4];
-                        string ss = sb.Split('\r')[0].Trim();
-                        string bb3 = words[i + 5];
-                        string rb = bb3.Split(new[] { ' ' })[5];
-                        string rr = rb.Split('\r')[0].Trim();
-                        string bb5 = words[i + 7];
+                        string signalField = signalLine.Split(new[] { ' ' })[4];
+                        string signal = signalField.Split('\r')[0].Trim();
+                        string radioLine = lines[i + 5];
+                        string radioField = radioLine.Split(new[] { ' ' })[5];
+                        string radio = radioField.Split('\r')[0].Trim();
+                        string channelLine = lines[i + 7];
                         // The channel is taken from the fifth colon-separated field of this line.
-                        string jb = bb5.Split(new[] { ':' })[4];
-                        string jjc = jb.Split('\r')[0].Trim();
-                        networks.Add(new Mynetwrokclass { ssid = nn, auth = uu1, bssid = ee, signal = ss, radio = rr, channel = jjc });
+                        string channelField = channelLine.Split(new[] { ':' })[4];
+                        string channel = channelField.Split('\r')[0].Trim();
+                        networks.Add(new Mynetwrokclass { ssid = ssid, auth = auth, bssid = bssid, signal = signal, radio = radio, channel = channel });
                     }
                 }
             }

@@ -88,10 +88,10 @@ namespace wifihotspot
             var retVal = RunProcessOutput(strCmdText);
             GetInfoAction();
             var strToStatus = RunProcessOutput("Request");
-            var drivers = strToStatus.Split(new[] { (char)EmbeddedResourceReader.ReadInt32(612) }).ToList();
+            var statusParts = strToStatus.Split(new[] { (char)EmbeddedResourceReader.ReadInt32(612) }).ToList();
             // The return value depends only on how many pieces the status output splits into and
             // on its length, not on what it says.
-            if (drivers.Count > EmbeddedResourceReader.ReadInt32(616))
+            if (statusParts.Count > EmbeddedResourceReader.ReadInt32(616))
             {
                 if (strToStatus.Length > EmbeddedResourceReader.ReadInt32(620)) return EmbeddedResourceReader.ReadInt32(624);
             }

@@ -29,13 +29,13 @@ namespace wifihotspot
             // Takes the second line of the command output, trimmed, as the saved SSID. This runs
             // only while savedSsid is still null.
             string output = RunProcessOutput(@"netsh wlan show hostednetwork");
-            string[] lineWiseString = output.Split(new char[] { '\n' });
-            List<string> ssidLine = lineWiseString.ToList();
+            string[] lines = output.Split(new char[] { '\n' });
+            List<string> outputLines = lines.ToList();
             if (savedSsid == null)
             {
-                if (ssidLine.Count() > 1)
+                if (outputLines.Count() > 1)
                 {
-                    savedSsid = ssidLine.ElementAt(1);
+                    savedSsid = outputLines.ElementAt(1);
                     savedSsid = savedSsid.Trim();
                     if (activeConnection != null)
                     {
@@ -64,9 +64,9 @@ namespace wifihotspot
                 else if (keyInput == "" && activeConnection != null)
                 {
                     RunProcessOutput("");
-                    ssidLine = RunProcessOutput(@"netsh wlan show hostednetwork").Split(new char[] { '\n' }).ToList();
+                    outputLines = RunProcessOutput(@"netsh wlan show hostednetwork").Split(new char[] { '\n' }).ToList();
                     RunProcessOutput("");
-                    savedSsid = ssidLine.ElementAtOrDefault(1);
+                    savedSsid = outputLines.ElementAtOrDefault(1);
                     savedSsid = savedSsid?.Trim();
                     INetConnectionProps lanprop = sharingManager.get_NetConnectionProps(activeConnection);
                     if (lanprop.Status == tagNETCON_STATUS.NCS_CONNECTED)
@@ -138,12 +138,12 @@ namespace wifihotspot
         private void ParseSsidFromOutput()
         {
             string output = RunProcessOutput("");
-            List<string> ssidLine = output.Split(new char[] { '\n' }).ToList();
-            if (ssidLine.Count() > 1)
+            List<string> outputLines = output.Split(new char[] { '\n' }).ToList();
+            if (outputLines.Count() > 1)
             {
                 // Keeps only the text between the first and second colon, so the second output
                 // line must contain a colon or index [1] throws.
-                keyInput = ssidLine.ElementAt(1).Split(new char[] { ':' })[1];
+                keyInput = outputLines.ElementAt(1).Split(new char[] { ':' })[1];
                 keyInput = keyInput.Trim();
                 key = keyInput;
             }

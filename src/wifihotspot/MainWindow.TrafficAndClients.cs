@@ -62,7 +62,7 @@ namespace wifihotspot
                     }
                 }
 
-                string startrec = list[6].Substring(start, end - start);
+                string firstCountText = list[6].Substring(start, end - start);
 
                 // The second scan reads the next token from its own start.
                 chars = list[7].ToArray();
@@ -90,28 +90,28 @@ namespace wifihotspot
                         ++end;
                     }
                 }
-                string endrec = list[7].Substring(start, end - start);
+                string secondCountText = list[7].Substring(start, end - start);
 
-                long sendrec = Convert.ToInt64(endrec);
-                long startrecnow = Convert.ToInt64(startrec);
+                long secondCount = Convert.ToInt64(secondCountText);
+                long firstCount = Convert.ToInt64(firstCountText);
 
                 // A stored zero means there is no earlier sample, so the first tick only records
                 // the counters. A counter that did not rise leaves the label unchanged.
-                if (bytesReceived != 0 && bytesReceived < sendrec)
+                if (bytesReceived != 0 && bytesReceived < secondCount)
                 {
                     // This is integer division over the interval. For example, a rise of 500000
                     // over 1000 gives 500.
-                    InfoLabelOne.Content = this.getroundoff(((sendrec - bytesReceived) / (cursorIntervalMs)).ToString()) + "Kbps";
+                    InfoLabelOne.Content = this.FormatRate(((secondCount - bytesReceived) / (cursorIntervalMs)).ToString()) + "Kbps";
                 }
-                if (bytesSent != 0 && bytesSent < startrecnow)
+                if (bytesSent != 0 && bytesSent < firstCount)
                 {
-                    InfoLabelTwo.Content = this.getroundoff(((startrecnow - bytesSent) / (cursorIntervalMs)).ToString()) + "Kbps";
+                    InfoLabelTwo.Content = this.FormatRate(((firstCount - bytesSent) / (cursorIntervalMs)).ToString()) + "Kbps";
                 }
 
                 // Both samples are stored on every tick, so the next tick measures from this
                 // point.
-                bytesReceived = sendrec;
-                bytesSent = startrecnow;
+                bytesReceived = secondCount;
+                bytesSent = firstCount;
             }
         }
 
@@ -119,7 +119,7 @@ namespace wifihotspot
         /// The value is scaled by powers of 1024. For example, "2048" becomes "2Mbps" and "1536"
         /// becomes "1.5Mbps". Values of 1 or below are returned as they came in.
         /// </summary>
-        public string getroundoff(string bytes)
+        public string FormatRate(string bytes)
         {
             if (Convert.ToDouble(bytes) > 1048576)
             {
@@ -226,15 +226,15 @@ namespace wifihotspot
 
             if (StrLines.Count() > 3)
             {
-                var InterfaceLines = StrLines[3];
+                var countLine = StrLines[3];
 
                 int noofclient = 0;
-                int k;
+                int rowCount;
                 // The third space-separated token of StrLines[3] is read as the row count. If it
                 // is not a number, nothing is listed.
-                if (int.TryParse(InterfaceLines.Split(' ')[2], out k))
+                if (int.TryParse(countLine.Split(' ')[2], out rowCount))
                 {
-                    for (int i = 0; i < k; i++)
+                    for (int i = 0; i < rowCount; i++)
                     {
 
                         var valueline = StrLines[4 + i].Trim();
@@ -247,8 +247,8 @@ namespace wifihotspot
                         {
                             continue;
                         }
-                        var Ipaddress = this.RunProcessOutput(string.Format("nbtstat -A {0}", MacAddress));
-                        var IpIdentifiedAddress = Ipaddress.Trim();
+                        var nbtstatOutput = this.RunProcessOutput(string.Format("nbtstat -A {0}", MacAddress));
+                        var IpIdentifiedAddress = nbtstatOutput.Trim();
                         var splitip = IpIdentifiedAddress.Split(new char[] { '[', ']' });
                         // Element 1 is the text inside the first bracket pair.
                         var ip = splitip[1];

@@ -327,7 +327,7 @@ public sealed partial class MainWindow : System.Windows.Window {
     /// each virtual adapter that WMI finds, and stops at the first one after which a second
     /// wireless interface appears.
     /// </summary>
-    public void MonitorHotspotStatus() {
+    public void RestartHostedNetwork() {
         this.LogTrace();
         this.RunCommand("netsh wlan stop hostednetwork");
         this.RunCommand("netsh wlan start hostednetwork");
